@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+/* 本地版本信息 key=value, SetDllVer 立即写入
+ */
+public class LocalIniFile
+{
+    public string Pathname;
+    private Dictionary<string, string> _values = new Dictionary<string, string>();
+
+    public void Load(string pathname)
+    {
+        Pathname = pathname;
+        if (File.Exists(pathname)) {
+            _values = TextParser.ParseIni(File.ReadAllText(pathname));
+        }
+    }
+
+    public string GetDllVer()
+    {
+        string ver;
+        _values.TryGetValue("dll_ver", out ver);
+        return ver;
+    }
+
+    public void SetDllVer(string ver)
+    {
+        _values["dll_ver"] = ver;
+        File.WriteAllLines(Pathname, _values.Select(x => x.Key + "=" + x.Value));
+    }
+}

@@ -1,0 +1,4 @@
+public static class MM
+{
+    public static GameLoaderControl game_loader = new GameLoaderControl();
+}
