@@ -3,8 +3,8 @@
 # 127.0.0.1:8000 (stand-in game server) and runs the stand-in player; the server stops when the player ends.
 set -e
 cd "$(dirname "$0")/.."
-dotnet build stubs/GameBase -v q -nologo -clp:NoSummary
-dotnet build stubs/UnityPlayer -v q -nologo -clp:NoSummary
+dotnet build stubs/GameBase -v q -nologo
+dotnet build stubs/UnityPlayer -v q -nologo
 plugins=stubs/server/res/assetbundles/share_data/plugins
 mkdir -p $plugins
 python3 -c 'import sys, gzip, zlib; sys.stdout.buffer.write(zlib.compress(gzip.compress(open(sys.argv[1], "rb").read())))' \

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate GUI: there is no renderer. Each frame's controls are printed as lines
-// whenever they change; a click is a control's text, queued, and taken by the first Button or Toggle drawn with it.
+// whenever they change; a click is a control's text, queued, and taken by the first Button or Toggle drawn with it,
+// one click a frame.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ namespace UnityEngine
         static ConcurrentQueue<string> _clicks = new ConcurrentQueue<string>();
         static List<string> _drawn = new List<string>();
         static string _shown = "";
+        static bool _taken;
 
         public static void Click(string text) { _clicks.Enqueue(text); }
 
@@ -31,13 +33,16 @@ namespace UnityEngine
         static bool Take(string text)
         {
             string click;
-            return _clicks.TryPeek(out click) && click == text && _clicks.TryDequeue(out click);
+            if (_taken || !_clicks.TryPeek(out click) || click != text) return false;
+            _clicks.TryDequeue(out click);
+            return _taken = true;
         }
 
         internal static void EndFrame()
         {
             string shown = string.Join("\n", _drawn);
             _drawn.Clear();
+            _taken = false;
             if (shown != _shown) Console.WriteLine(shown);
             _shown = shown;
         }
