@@ -55,6 +55,7 @@ public class RulesTests
         Assert.Equal("eu", WorldConfig.GetAreaByDevice("DE").id);
         Assert.Null(WorldConfig.GetAreaByDevice("XX"));
         Assert.Equal("cn1", WorldConfig.GetLandIdByDevice("zh", "CN"));
+        Assert.Equal("en", WorldConfig.GetLandIdByDevice("zh", "SG"));
         Assert.Equal("en", WorldConfig.GetLandIdByDevice("de", "DE"));
         Assert.Equal("en", WorldConfig.GetLandIdByDevice("xx", "YY"));
         Assert.Equal("zh-cn", WorldConfig.GetSdkLangId("cn1"));
