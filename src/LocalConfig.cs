@@ -11,7 +11,7 @@ public static class LocalConfig
     public static void Load()
     {
         string pathname = Path.Combine(App.GetPersistentPath(), "local-config.txt");
-        Dictionary<string, string> config = File.Exists(pathname) ? TextParser.ParseIni(File.ReadAllText(pathname)) : new Dictionary<string, string>();
+        Dictionary<string, string> config = TextParser.ReadIniFile(pathname);
         string use_local;
         config.TryGetValue("res_url", out res_url);
         use_local_res_url = config.TryGetValue("use_local_res_url", out use_local) && use_local == "1";

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 
 /* 本地版本信息 key=value, SetDllVer 立即写入
  */
@@ -12,9 +10,7 @@ public class LocalIniFile
     public void Load(string pathname)
     {
         Pathname = pathname;
-        if (File.Exists(pathname)) {
-            _values = TextParser.ParseIni(File.ReadAllText(pathname));
-        }
+        _values = TextParser.ReadIniFile(pathname);
     }
 
     public string GetDllVer()
@@ -27,6 +23,6 @@ public class LocalIniFile
     public void SetDllVer(string ver)
     {
         _values["dll_ver"] = ver;
-        File.WriteAllLines(Pathname, _values.Select(x => x.Key + "=" + x.Value));
+        TextParser.WriteIniFile(Pathname, _values);
     }
 }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 
 /* key=value 文件, 每次 Set 都保存
  */
@@ -12,7 +10,7 @@ public static class MyPlayerPrefs
     public static void Load(string pathname)
     {
         _pathname = pathname;
-        _values = File.Exists(pathname) ? TextParser.ParseIni(File.ReadAllText(pathname)) : new Dictionary<string, string>();
+        _values = TextParser.ReadIniFile(pathname);
     }
 
     public static string GetString(string key, string def = null)
@@ -30,7 +28,7 @@ public static class MyPlayerPrefs
     public static void SetString(string key, string value)
     {
         _values[key] = value;
-        File.WriteAllLines(_pathname, _values.Select(x => x.Key + "=" + x.Value));
+        TextParser.WriteIniFile(_pathname, _values);
     }
 
     public static void SetInt(string key, int value)

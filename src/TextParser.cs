@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 
 public static class TextParser
@@ -16,6 +18,17 @@ public static class TextParser
             values[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
         }
         return values;
+    }
+
+    // 文件不存在时为空
+    public static Dictionary<string, string> ReadIniFile(string pathname)
+    {
+        return File.Exists(pathname) ? ParseIni(File.ReadAllText(pathname)) : new Dictionary<string, string>();
+    }
+
+    public static void WriteIniFile(string pathname, Dictionary<string, string> values)
+    {
+        File.WriteAllLines(pathname, values.Select(x => x.Key + "=" + x.Value));
     }
 
     // a=1&b=x%20y
