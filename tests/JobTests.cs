@@ -56,6 +56,12 @@ public class JobTests : IDisposable
 
     void Serve(string path, string text) { _files[path] = Encoding.UTF8.GetBytes(text); }
 
+    // platforms without config_str, each with its res_url on this server
+    void ServePlatforms(params string[] names)
+    {
+        Serve("/servinfo.php", "[" + string.Join(", ", Array.ConvertAll(names, x => "{\"res_url\": \"" + _res_url + "\", \"name\": \"" + x + "\"}")) + "]");
+    }
+
     // GET only: answers the file at the request's path, 404 else
     void Listen()
     {
@@ -140,7 +146,7 @@ public class JobTests : IDisposable
     [Fact]
     public void SeveralPlatformsChosenOnGui()
     {
-        Serve("/servinfo.php", "[{\"name\": \"alpha\", \"res_url\": \"" + _res_url + "\"}, {\"name\": \"beta\", \"res_url\": \"" + _res_url + "\"}]");
+        ServePlatforms("alpha", "beta");
         Start();
         RunUntil("button: beta");
         RunUntil("_EnterPlatform, name:beta", "高画质", "cn1", "beta");
@@ -150,7 +156,7 @@ public class JobTests : IDisposable
     [Fact]
     public void DownloadedPlatformConfigChecksLang()
     {
-        Serve("/servinfo.php", "[{\"name\": \"alpha\", \"res_url\": \"" + _res_url + "\"}]");
+        ServePlatforms("alpha");
         Serve("/res/server_version_config.txt", Config.Replace("sgp-langs=en,cn1", "sgp-langs=cn1"));
         Start();
         RunUntil("GameBase started");
@@ -192,7 +198,7 @@ public class JobTests : IDisposable
         _files.Remove("/servinfo.php");
         Start();
         RunUntil("button: Retry");
-        Serve("/servinfo.php", "[{\"name\": \"alpha\", \"res_url\": \"" + _res_url + "\"}]");
+        ServePlatforms("alpha");
         RunUntil("GameBase started", "Retry");
     }
 
