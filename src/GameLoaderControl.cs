@@ -629,6 +629,7 @@ public partial class GameLoaderControl
                 url = url.Replace("//pl-app-", "//pl2-app-");
                 if (old_url != url)
                 {
+                    loader.Dispose();
                     loader = new WWWLoader(url, null);
                     Log.LogInfo("  retry request url:{0}", url);
                     while (!loader.IsDone)
@@ -644,6 +645,7 @@ public partial class GameLoaderControl
             if (BuilderConfig.lang_id == "cn1") {
                 LoadPlatformError = "  获取平台信息失败.\n错误: " + loader.Error;
             }
+            loader.Dispose();
             yield break;
         }
         info_str = loader.Text;
@@ -653,7 +655,7 @@ public partial class GameLoaderControl
 
         // parse platform-info
         List<PlatformInfo> list = new List<PlatformInfo>();
-        ArrayList arr = MiniJSON.JsonDecode(info_str) as ArrayList;
+        ArrayList arr = MiniJSON.JsonDecode(info_str) as ArrayList ?? new ArrayList();
         foreach (Hashtable ht in arr) {
             PlatformInfo info = new PlatformInfo();
             ReflectionUtils.FromHashtable(ht, info);
@@ -959,6 +961,7 @@ public partial class GameLoaderControl
                     }
                     if (loader.HasError) {
                         SetLoadingStatus("load www failed:" + rel_fname);
+                        loader.Dispose();
                         AppLoader.ShowLoadError(StartGetPlatformInfo);
                         yield break;
                     }
@@ -1130,6 +1133,7 @@ public partial class GameLoaderControl
             }
             if (loader.HasError) {
                 LoadPlatformConfigError = "cant load config_str: " + loader.Error;
+                loader.Dispose();
                 yield break;
             }
 
