@@ -37,7 +37,7 @@ public static class App
     public static string LoadAreaConfig() { return MyPlayerPrefs.GetString("area_id"); }
     public static string LoadLangConfig() { return MyPlayerPrefs.GetString("lang_id"); }
     public static void SaveAreaConfig(string area_id) { MyPlayerPrefs.SetString("area_id", area_id); }
-    public static void SaveLangCofnig(string lang_id) { MyPlayerPrefs.SetString("lang_id", lang_id); }
+    public static void SaveLangConfig(string lang_id) { MyPlayerPrefs.SetString("lang_id", lang_id); }
     public static void SaveTexQualityConfig(int tex_quality) { MyPlayerPrefs.SetInt("tex_quality", tex_quality); }
 
     public static string GetDeviceLocationId() { return RegionInfo.CurrentRegion.TwoLetterISORegionName; }

@@ -173,7 +173,7 @@ public partial class GameLoaderControl
             string device_lang_id = App.GetDeviceLangId();
             if (lang_id == null)
             {
-                lang_id = WorldConfig.GetLandIdByDevice(device_lang_id, device_location_id);
+                lang_id = WorldConfig.GetLangIdByDevice(device_lang_id, device_location_id);
             }
 
             Log.LogInfo("  load default config, device_location_id:{0}, area_id:{1}, device_lang_id:{2}, lang_id:{3}",
@@ -271,7 +271,7 @@ public partial class GameLoaderControl
         BuilderConfig.area_id = area_id;
         BuilderConfig.lang_id = lang_id;
         App.SaveAreaConfig(area_id);
-        App.SaveLangCofnig(lang_id);
+        App.SaveLangConfig(lang_id);
 
         Log.LogInfo("  use, area_id:{0}, sdk_location_id:{1}, lang_id:{2}", area_id, sdk_location_id, lang_id);
     }
@@ -307,7 +307,7 @@ public partial class GameLoaderControl
         {
             string device_location_id = App.GetDeviceLocationId();
             string device_lang_id = App.GetDeviceLangId();
-            lang_id = WorldConfig.GetLandIdByDevice(device_lang_id, device_location_id);
+            lang_id = WorldConfig.GetLangIdByDevice(device_lang_id, device_location_id);
             Log.LogInfo("  use device config, lang_id:{0}", lang_id);
         }
 		if (BuilderConfig.ly_name == "yinghu" && BuilderConfig.app_id_prefix == "com.seltenor.smsy.kl") {
@@ -394,7 +394,7 @@ public partial class GameLoaderControl
         BuilderConfig.area_id = area_id;
         BuilderConfig.lang_id = lang_id;
         App.SaveAreaConfig(area_id);
-        App.SaveLangCofnig(lang_id);
+        App.SaveLangConfig(lang_id);
 
         Log.LogInfo("  use, area_id:{0}, lang_id:{1}", area_id, lang_id);
     }
@@ -426,7 +426,7 @@ public partial class GameLoaderControl
         Log.LogInfo("_InitLangConfig, area_id:{0}, langs:{1}, lang_id:{2}=>{3}",
             area_id, lang_ids_str, BuilderConfig.lang_id, lang_id);
         BuilderConfig.lang_id = lang_id;
-        App.SaveLangCofnig(lang_id);
+        App.SaveLangConfig(lang_id);
         string sdk_lang_id = WorldConfig.GetSdkLangId(lang_id);
         if (area_id != "cn" && area_id != "cn2" && area_id != "cn3") {
             App.SetSdkLangId(sdk_lang_id);
@@ -778,7 +778,7 @@ public partial class GameLoaderControl
 
         if (lang_sel != lang_sel_old) {
             BuilderConfig.lang_id = lang_names[lang_sel];
-            App.SaveLangCofnig(BuilderConfig.lang_id);
+            App.SaveLangConfig(BuilderConfig.lang_id);
             LocalLang.Load();
         }
 

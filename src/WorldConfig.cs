@@ -67,7 +67,7 @@ public static class WorldConfig
     }
 
     // device_langs 列出 lang-LOC 的语言, 其次列出 lang 的, 否则第一个语言
-    public static string GetLandIdByDevice(string device_lang_id, string device_location_id)
+    public static string GetLangIdByDevice(string device_lang_id, string device_location_id)
     {
         LangInfo info = _langs.Find(x => Lists(x.device_langs, device_lang_id + "-" + device_location_id))
             ?? _langs.Find(x => Lists(x.device_langs, device_lang_id)) ?? _langs[0];

@@ -54,10 +54,10 @@ public class RulesTests
         Assert.True(WorldConfig.Load(false));
         Assert.Equal("eu", WorldConfig.GetAreaByDevice("DE").id);
         Assert.Null(WorldConfig.GetAreaByDevice("XX"));
-        Assert.Equal("cn1", WorldConfig.GetLandIdByDevice("zh", "CN"));
-        Assert.Equal("en", WorldConfig.GetLandIdByDevice("zh", "SG"));
-        Assert.Equal("en", WorldConfig.GetLandIdByDevice("de", "DE"));
-        Assert.Equal("en", WorldConfig.GetLandIdByDevice("xx", "YY"));
+        Assert.Equal("cn1", WorldConfig.GetLangIdByDevice("zh", "CN"));
+        Assert.Equal("en", WorldConfig.GetLangIdByDevice("zh", "SG"));
+        Assert.Equal("en", WorldConfig.GetLangIdByDevice("de", "DE"));
+        Assert.Equal("en", WorldConfig.GetLangIdByDevice("xx", "YY"));
         Assert.Equal("zh-cn", WorldConfig.GetSdkLangId("cn1"));
         Assert.Equal("xx", WorldConfig.GetSdkLangId("xx"));
     }
