@@ -887,7 +887,7 @@ public partial class GameLoaderControl
         if (base_type == null) {
 
             string dll_fname = "GameBase.dll";
-            string dll_fname2 = dll_fname + ".mdb";
+            string mdb_fname = dll_fname + ".mdb";
 
             DataFile dat = new DataFile();
             Action fn_cache_base = null;
@@ -907,12 +907,12 @@ public partial class GameLoaderControl
                     bytes = File.ReadAllBytes(dll_fname);
                     dat.AddData(dll_fname, bytes);
 
-                    if (File.Exists(dll_fname2))
+                    if (File.Exists(mdb_fname))
                     {
-                        Log.LogGameState("load editor symbol: {0}", dll_fname2);
+                        Log.LogGameState("load editor symbol: {0}", mdb_fname);
 
-                        bytes = File.ReadAllBytes(dll_fname2);
-                        dat.AddData(dll_fname2, bytes);
+                        bytes = File.ReadAllBytes(mdb_fname);
+                        dat.AddData(mdb_fname, bytes);
                     }
 
                     got_data = true;
@@ -937,7 +937,7 @@ public partial class GameLoaderControl
             // 无可用数据
             if (!got_data) {
 
-                byte[] dll1_bytes = null;
+                byte[] dat_bytes = null;
 
                 // 尝试在线更新
                 string data_name = remote_ver_info.GetDllVer();
@@ -948,7 +948,7 @@ public partial class GameLoaderControl
 
                 if (File.Exists(cache_pathname) && cur_ver != null && cur_ver == data_name) {
                     Log.LogInfo("load local dat:{0}", cache_pathname);
-                    dll1_bytes = File.ReadAllBytes(cache_pathname);
+                    dat_bytes = File.ReadAllBytes(cache_pathname);
                 } else {
                     string base_url = Config.ShareAssetbundlesUrl;
                     string rel_fname = "share_data/plugins/" + dat_fname;
@@ -966,21 +966,21 @@ public partial class GameLoaderControl
                         yield break;
                     }
 
-                    dll1_bytes = loader.Bytes;
+                    dat_bytes = loader.Bytes;
                     loader.Dispose();
 
                     // 保存文件
                     fn_cache_base = delegate {
                         Log.LogInfo("save lcoal dat, fname:{0}", cache_pathname);
-                        ZipUtils.DecompressFast(dll1_bytes);
-                        File.WriteAllBytes(cache_pathname, dll1_bytes);
+                        ZipUtils.DecompressFast(dat_bytes);
+                        File.WriteAllBytes(cache_pathname, dat_bytes);
                         local_ver_info.SetDllVer(data_name);
                     };
                 }
 
                 try {
-                    dll1_bytes = ZipUtils.DecompressFast(dll1_bytes);
-                    byte[] dll_bytes = ZipUtils.Decompress(dll1_bytes);
+                    dat_bytes = ZipUtils.DecompressFast(dat_bytes);
+                    byte[] dll_bytes = ZipUtils.Decompress(dat_bytes);
                     dat.AddData(dll_fname, dll_bytes);
                 } catch (Exception) {
                     SetLoadingStatus("Decompress GameBase Failed!");
@@ -1004,9 +1004,9 @@ public partial class GameLoaderControl
             // 在线载入 dll
             Assembly asm = null;
             try {
-                byte[] dll1_data = dat.GetData2(dll_fname);
-                byte[] pdb1_data = dat.GetData2(dll_fname2);  // 支持无 .mdb 运行
-                asm = Assembly.Load(dll1_data, pdb1_data);
+                byte[] dll_data = dat.GetData2(dll_fname);
+                byte[] mdb_data = dat.GetData2(mdb_fname);  // 支持无 .mdb 运行
+                asm = Assembly.Load(dll_data, mdb_data);
                 base_type = asm.GetType(base_type_name);
             } catch (Exception err) {
                 Log.LogError(err.Message);
