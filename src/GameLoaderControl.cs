@@ -754,9 +754,7 @@ public partial class GameLoaderControl
             Rect screen_rect = new Rect(0f, 0f, Screen.width, Screen.height);
 
             Rect plat_rect, qt_rect, lang_rect;
-            float cur_y = 0f;
-
-            cur_y = GUIScale.Scale(100);
+            float cur_y = GUIScale.Scale(100);
             int plat_sel = DrawButtonList(screen_rect, cur_y, plat_names, plat_width, plat_height, plat_gap, out plat_rect);
             if (plat_sel >= 0) {
                 sel = list[plat_sel];
@@ -972,7 +970,6 @@ public partial class GameLoaderControl
                     // 保存文件
                     fn_cache_base = delegate {
                         Log.LogInfo("save lcoal dat, fname:{0}", cache_pathname);
-                        ZipUtils.DecompressFast(dat_bytes);
                         File.WriteAllBytes(cache_pathname, dat_bytes);
                         local_ver_info.SetDllVer(data_name);
                     };
